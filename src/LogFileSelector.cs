@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class LogFileSelector : MonoBehaviour
+{
+    public string minigameTypeName;
+
+    public void Init(string logDir)
+    {
+        Button template = GetComponentInChildren<Button>();
+        List<string> files = new List<string>(System.IO.Directory.GetFiles(logDir, "*.log"));
+        files.Sort();
+        files.Reverse();
+        foreach (string file in files)
+        {
+            string fixedFile = file.Replace("\\", "/");
+            Button newBtn = Instantiate(template.gameObject).GetComponent<Button>();
+            newBtn.transform.SetParent(template.transform.parent);
+            long ticks = 0;
+            long.TryParse(fixedFile.Replace(logDir, "").Replace(".log", ""), out ticks);
+            DateTime time = new DateTime(1970, 1, 1);
+            time = time.AddMilliseconds(ticks);
+            newBtn.GetComponentInChildren<TextMeshProUGUI>().text = time.ToString("yyyy'-'MM'-'dd' 'HH':'mm':'ss");
+            newBtn.onClick.AddListener(() =>
+            {
+                GetComponentInParent<LogPlayback>().OnFileSelected(this, fixedFile);
+            });
+        }
+
+        template.gameObject.SetActive(false);
+    }
+
+    public static LogFileSelector Create(GameObject template, string minigameTypeName)
+    {
+        LogFileSelector newSelector = Instantiate(template).GetComponent<LogFileSelector>();
+        newSelector.minigameTypeName = minigameTypeName;
+        newSelector.name = minigameTypeName;
+        newSelector.transform.Find("Caption").GetComponentInChildren<TextMeshProUGUI>().text = minigameTypeName;
+        return newSelector;
+    }
+}
