@@ -169,3 +169,34 @@ public class FxMoveToTransform : MonoBehaviour
         return result;
     }
 }
+
+public class FxScaleCycle : MonoBehaviour
+{
+    float progress = 0; // 0..1
+    float maxScale;
+    Vector3 startScale;
+    System.Action doWhenDone;
+
+    private void Update()
+    {
+        // Grows to maxScale over the first half second and back over the second.
+        progress = Mathf.Min(1f, progress + Time.deltaTime);
+        float c = progress < .5f ? progress * 2 : (1 - progress) * 2;
+        transform.localScale = startScale * (1 + (maxScale - 1) * c);
+        if (progress == 1)
+        {
+            if (doWhenDone != null)
+                doWhenDone();
+            Destroy(this);
+        }
+    }
+
+    public static FxScaleCycle Begin(GameObject go, float maxScale, System.Action doWhenDone)
+    {
+        FxScaleCycle result = go.AddComponent<FxScaleCycle>();
+        result.maxScale = maxScale;
+        result.startScale = go.transform.localScale;
+        result.doWhenDone = doWhenDone;
+        return result;
+    }
+}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.IO;
 using UnityEngine;
 
 public class GameControl : MonoBehaviour {
@@ -31,6 +32,16 @@ public class GameControl : MonoBehaviour {
     }
 
     public static Language language => instance._language;
+
+    /// <summary>
+    /// The editor's rebuild: loads the language, then rebuilds the audio and the screen templates.
+    /// </summary>
+    public void Rebuild() {
+        _language = Language.FromJson(File.ReadAllText(Paths.resourcesRoot + "Languages/" + langCode + ".json"));
+        _language.Init();
+        AudioControl.instance.Rebuild();
+        ScreenPrefabManager.instance.Rebuild();
+    }
 
     void Start() {
         Debug.Log(JsonUtility.ToJson(GameState.instance, true));

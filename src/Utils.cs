@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using TMPro;
 
-public class Utils
+public static class Utils
 {
     public static void RemoveAllChildren(Component c)
     {
@@ -80,7 +80,7 @@ public class Utils
         return c ? c : go.AddComponent<T>();
     }
 
-    public static T GetChildComponentByName<T>(Component c, string name, bool includeInactive = false) where T : Component
+    public static T GetChildComponentByName<T>(this Component c, string name, bool includeInactive = false) where T : Component
     {
         foreach (var co in c.GetComponentsInChildren<T>(includeInactive))
         {
@@ -160,7 +160,7 @@ public class Utils
         return mask;
     }
 
-    public static void ResetTransform(Transform trans)
+    public static void ResetTransform(this Transform trans)
     {
         trans.localPosition = Vector3.zero;
         trans.localRotation = Quaternion.identity;

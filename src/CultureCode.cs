@@ -1,0 +1,1 @@
+public enum CultureCode { GB, SE }

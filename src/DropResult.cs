@@ -1,0 +1,1 @@
+public enum DropResult { Hit, Miss, Out }

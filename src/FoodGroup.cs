@@ -1,0 +1,1 @@
+public enum FoodGroup { None, Calcium, VitaminsFibres, Carbs, Protein, LowNutritionFoods, Trash }

@@ -1,0 +1,1 @@
+public enum GraphicAlternative { AltA, AltB }

@@ -1,0 +1,1 @@
+public enum LanguageCode { EN, SV }
