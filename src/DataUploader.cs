@@ -14,6 +14,7 @@ public class DataUploader : MonoBehaviour
     private CertificateResque certificateResque;
 
     public static bool useLocalServer = false;
+    public static string localServerUrl = "http://192.168.0.100";
     public static bool isBusy { get{ return FindObjectOfType<DataUploader>(true); } }
     public static bool canUpload { get { return !isBusy && MenuMiniGame.isOnTop; } }
 
@@ -128,7 +129,7 @@ public class DataUploader : MonoBehaviour
         form.Add(new MultipartFormDataSection("gamestate", gameStateBlob));
         form.Add(new MultipartFormFileSection("dataFile", File.ReadAllBytes(fileToUpload)));
 
-        string url = (useLocalServer?"http://192.168.0.100":"https://uploads.example") + "/upload.php";
+        string url = (useLocalServer?localServerUrl:"https://uploads.example") + "/upload.php";
         var www = UnityWebRequest.Post(url, form);
         if (certificateResque != null)
         {

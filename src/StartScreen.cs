@@ -37,7 +37,7 @@ public class StartScreen : ScreenBase {
     // returns.
     if (firstUpdateSinceEnable) {
       firstUpdateSinceEnable = false;
-      SetSpeechBubbleText(GameControl.language.GetScreenTexts(GetType()).speechBubbleOnStart, -1);
+      ShowStartSpeechBubble();
     }
   }
 

@@ -295,6 +295,12 @@ namespace UnityEngine
             coroutines.RemoveAll(co => !co.owner);
         }
 
+        /// <summary>On quitting, every scene object is destroyed, as the engine does.</summary>
+        public static void Shutdown()
+        {
+            foreach (var go in GameObject.allGameObjects.Where(g => g && g.inScene && g.transform.parent == null).ToList()) DestroyNow(go);
+        }
+
         public static void Run(float seconds)
         {
             for (int i = 0; i < Math.Round(seconds / frameTime) && !Application.quitRequested; i++) Step();

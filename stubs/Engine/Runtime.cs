@@ -19,7 +19,10 @@ namespace UnityEngine
             var prefab = EngineHost.FindPrefab(path);
             if (prefab) return prefab;
             var file = root + path + ".png";
-            return File.Exists(file) ? Texture2D.FromPng(File.ReadAllBytes(file)) : null;
+            if (!File.Exists(file)) return null;
+            var tex = Texture2D.FromPng(File.ReadAllBytes(file));
+            tex.name = Path.GetFileName(path);
+            return tex;
         }
 
         public static T Load<T>(string path) where T : Object => Load(path) as T;
