@@ -118,6 +118,12 @@ static class Program
             Console.WriteLine("bubble: " + SpeechBubble.instance.GetComponentInChildren<TMP_Text>().text);
         var music = AudioControl.instance.playerMusic;
         Console.WriteLine("music: " + (music.enabled && music.isPlaying ? music.clip.name : "off"));
+        Console.WriteLine("heart: " + Heart.instance.GetComponentsInChildren<HeartStateImage>().Select(i => i.name).FirstOrDefault());
+        if (Arrow.instance.gameObject.activeInHierarchy)
+        {
+            var at = UnityEngine.Object.FindObjectsOfType<ArrowTarget>().FirstOrDefault(a => a.transform.position == Arrow.instance.transform.position);
+            Console.WriteLine("arrow: " + (at ? at.transform.parent.name : Arrow.instance.transform.position.ToString()));
+        }
         var done = new HashSet<GameObject>();
         foreach (var go in SceneObjects())
         {

@@ -258,7 +258,7 @@ static class Scene
         Button("ButtonUpload", settings, "Upload");
         Button("ButtonTestManager", settings, "Test menu");
 
-        Add<Arrow>("Arrow", top.transform, 50, 50);
+        Add<Arrow>("Arrow", top.transform, 50, 50).duration = 2;
         var heart = Add<Heart>("Heart", top.transform, 150, 150, -850, -400);
         foreach (var state in Enum.GetNames(typeof(Heart.State))) Add<HeartStateImage>(state, heart.transform, 150, 150).gameObject.AddComponent<Image>();
         Text("Text", Add<SpeechBubble>("SpeechBubble", top.transform, 800, 200, -400, -400).transform);

@@ -179,8 +179,8 @@ public class FxScaleCycle : MonoBehaviour
 
     private void Update()
     {
-        // Grows to maxScale over the first half second and back over the second.
-        progress = Mathf.Min(1f, progress + Time.deltaTime);
+        // Grows to maxScale over a quarter second and back over the next.
+        progress = Mathf.Min(1f, progress + Time.deltaTime * 2);
         float c = progress < .5f ? progress * 2 : (1 - progress) * 2;
         transform.localScale = startScale * (1 + (maxScale - 1) * c);
         if (progress == 1)

@@ -97,6 +97,8 @@ namespace UnityEngine
             map = new Dictionary<Object, Object>();
             var copy = CloneTree(original, map);
             copy.name = original.name + "(Clone)";
+            copy.transform.localPosition = original.transform.position;
+            copy.transform.localScale = original.transform.lossyScale;
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform))
                     CopyFields(c, pair.Value, map, 0);
