@@ -38,7 +38,7 @@ public class FoodSliderGame : FoodGame, HappySlider.Listener {
         if (LogPlayback.running) return;
 
         // The item shown in the template goes back among the others before the session is picked.
-        if (curFoodItem) curFoodItem.SetParent(foodItemContainer.transform);
+        PutBack();
         provider = new FoodItemProvider(this);
         ShowNext();
     }
@@ -51,8 +51,17 @@ public class FoodSliderGame : FoodGame, HappySlider.Listener {
         SetCurItem(provider.GetNext());
     }
 
+    /// <summary>
+    /// The shown item goes back among the others, out of sight.
+    /// </summary>
+    void PutBack() {
+        if (!curFoodItem) return;
+        curFoodItem.SetParent(foodItemContainer.transform);
+        curFoodItem.SetLocalPosition(Vector3.zero);
+    }
+
     protected virtual void SetCurItem(FoodItem fi) {
-        if (curFoodItem && curFoodItem != fi) curFoodItem.SetParent(foodItemContainer.transform);
+        if (curFoodItem != fi) PutBack();
 
         curFoodItem = fi;
         fi.SetParent(GetDisplayTransform());
