@@ -109,7 +109,7 @@ static class Program
             ?? all.LastOrDefault(go => go.GetComponentsInChildren<TMP_Text>().Any(t => t.text == target));
     }
 
-    static string Label(GameObject go) => string.Join(" / ", go.GetComponentsInChildren<TMP_Text>().Select(t => t.text).Where(s => s != ""));
+    static string Label(GameObject go) => string.Join(" / ", go.GetComponentsInChildren<TMP_Text>().Select(t => t.text.Trim().Replace("\n", " | ")).Where(s => s != ""));
 
     static void Show()
     {

@@ -70,8 +70,9 @@ static class Scene
         return s;
     }
 
+    /// <summary>Just below the screen, out of sight.</summary>
     static Transform FoodContainer(Transform screen)
-        => Add<FoodItemContainer>("FoodItemContainer", screen, 100, 100, -4000, 0).transform;
+        => Add<FoodItemContainer>("FoodItemContainer", screen, 100, 100, -600, -700).transform;
 
     public static void Build()
     {

@@ -118,8 +118,8 @@ public class MasterChef: FoodDragDropGame {
     }
 
     /// <summary>
-    /// Works on clones so the live plates keep their scale, selection and captions; the cloned day
-    /// total is still judged per-day because it is not mealsContainer.
+    /// Works on clones so the live plates keep their scale, selection and captions; the day total
+    /// is read from mealsContainer, which holds the same foods, so it is judged per-day.
     /// </summary>
     public override object GetResultPanelContent(MiniGame.Result result) {
         var totalCopyTm = Instantiate (mealsContainer.gameObject).GetComponent<Transform>();
@@ -128,7 +128,7 @@ public class MasterChef: FoodDragDropGame {
         totalCopyTm.SetParent(mealsContainer.parent);
         resultCopyTm.SetParent(mealsContainer.parent);
 
-        resultCopyTm.GetComponentInChildren<MCResultText>().Show(GetResultSet(totalCopyTm), MCResultText.ValueFmt.Percent, true);
+        resultCopyTm.GetComponentInChildren<MCResultText>().Show(GetResultSet(mealsContainer), MCResultText.ValueFmt.Percent, true);
 
         foreach (MCPlate plate in totalCopyTm.GetComponentsInChildren<MCPlate>()) {
             var set = GetResultSet(plate);
