@@ -109,7 +109,10 @@ static class Program
             ?? all.LastOrDefault(go => go.GetComponentsInChildren<TMP_Text>().Any(t => t.text == target));
     }
 
-    static string Label(GameObject go) => string.Join(" / ", go.GetComponentsInChildren<TMP_Text>().Select(t => t.text.Trim().Replace("\n", " | ")).Where(s => s != ""));
+    /// <summary>The texts shown on the object, but not those of items lying on it.</summary>
+    static string Label(GameObject go) => string.Join(" / ", go.GetComponentsInChildren<TMP_Text>()
+        .Where(t => t.GetComponentInParent<Draggable>() == go.GetComponentInParent<Draggable>())
+        .Select(t => t.text.Trim().Replace("\n", " | ")).Where(s => s != ""));
 
     static void Show()
     {
@@ -145,11 +148,11 @@ static class Program
                 line = "input: " + go.name + " \"" + f.text + "\"";
             else if (go.GetComponent<ResultStarsDisplay>() && go.GetComponent<Image>().sprite is Sprite star)
                 line = "stars: " + star.texture.name;
-            else if (go.GetComponent<TMP_Text>() is TMP_Text t && t.text != "")
+            else if (go.GetComponent<TMP_Text>() is TMP_Text t && t.text != "" && !go.GetComponentInParent<DropZone>())
                 line = "text: " + t.text.Replace("\n", " | ");
             if (line == null) continue;
             if (line != "") Console.WriteLine(line);
-            if (!go.GetComponent<TMP_Text>())
+            if (!go.GetComponent<TMP_Text>() && !go.GetComponent<DropZone>())
                 foreach (var child in go.GetComponentsInChildren<Transform>()) done.Add(child.gameObject);
         }
     }
