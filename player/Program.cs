@@ -7,6 +7,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 /// <summary>
 /// The start: builds the scene, runs the editor's rebuild of the screen templates, then plays the
 /// engine loop driven by commands typed on standard input, one a line.
@@ -29,17 +31,7 @@ static class Program
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-
-        Resources.LoadAll<FoodItemData>("FoodDatas");
-        Scene.Build();
-        // The editor's rebuild changes no player's progress: the game state is read-only meanwhile.
-        LogPlayback.running = true;
-        GameControl.instance.Rebuild();
-        LogPlayback.running = false;
-
-        EngineHost.Play();
-        EngineHost.Run(1);
+        Load();
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
@@ -51,6 +43,21 @@ static class Program
         }
         EngineHost.Shutdown();
         return 0;
+    }
+
+    /// <summary>Builds the scene, runs the editor's rebuild and starts playing.</summary>
+    internal static void Load()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Resources.LoadAll<FoodItemData>("FoodDatas");
+        Scene.Build();
+        // The editor's rebuild changes no player's progress: the game state is read-only meanwhile.
+        LogPlayback.running = true;
+        GameControl.instance.Rebuild();
+        LogPlayback.running = false;
+
+        EngineHost.Play();
+        EngineHost.Run(1);
     }
 
     static bool Execute(List<string> w)

@@ -288,6 +288,7 @@ public class GameState {
         // Keeps the player id but resets all stats. The top screen is switched off and on again so
         // it rebuilds from the new state.
         ConfirmDialog.Show("Do you want to reset all progress?", (ok) => {
+            if (!ok) return;
             ScreenStack.Clear();
             ScreenStack.top.gameObject.SetActive(false);
             var playerId = instance.playerId;

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+[Collection("engine")]
 public class RuleTests
 {
     static MCResultItem.Verdict Verdict(FoodGroup group, bool perDay, int percent, int cnt = 0)
@@ -51,6 +52,7 @@ public class RuleTests
         Assert.False(probe.Evaluate(.11f, .01f));
         Assert.True(probe.Evaluate(.01f, .09f));
         Assert.False(probe.Evaluate(.01f, .11f));
+        Object.DestroyImmediate(go);
     }
 
     [Fact]
