@@ -11,7 +11,8 @@ public class LogFileSelector : MonoBehaviour
     public void Init(string logDir)
     {
         Button template = GetComponentInChildren<Button>();
-        List<string> files = new List<string>(System.IO.Directory.GetFiles(logDir, "*.log"));
+        // A game with no log yet has no folder, and no files to list.
+        List<string> files = new List<string>(System.IO.Directory.Exists(logDir) ? System.IO.Directory.GetFiles(logDir, "*.log") : new string[0]);
         files.Sort();
         files.Reverse();
         foreach (string file in files)

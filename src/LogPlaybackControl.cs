@@ -15,7 +15,7 @@ public class LogPlaybackControl : MonoBehaviour
         {
             if (!_slider)
             {
-                _slider = GetComponentInChildren<Slider>();
+                _slider = GetComponentInChildren<Slider>(true);
                 _slider.onValueChanged.AddListener((float val) =>
                 {
                     logPlayback.SetTime((int)val);
