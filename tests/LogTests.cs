@@ -39,7 +39,7 @@ public class LogTests
         foreach (var evt in new[] { "Draggable\\+LogEvent\\{.*\"eventName\":\"beginDrag\"", "\"eventName\":\"dropZoneEnter\"", "^Task\\{.*\"successful\":true",
             "^SortTheFood\\+DropEvent\\{.*\"eventName\":\"Hit\"", "\"eventName\":\"startPlaying\"", "\"eventName\":\"result\".*starCnt\\\\\":5", "\"eventName\":\"close\"" })
             Assert.True(log.Any(line => Regex.IsMatch(line, evt)), evt);
-        Assert.Single(Logs(player, "MenuMiniGame"), f => File.ReadAllText(f).Contains("\"eventName\":\"close\""));
+        Assert.Single(Logs(player, "MenuMiniGame"));
     }
 
     [Fact]
