@@ -4,16 +4,25 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Calls into the running game, in this process.</summary>
-[Collection("engine")]
-public class InGameTests
+/// <summary>The game running in this process, started once for the tests that call into it.</summary>
+static class RunningGame
 {
-    static InGameTests()
+    static bool loaded;
+
+    public static void Load()
     {
-        Directory.SetCurrentDirectory(PlayerRun.root);
+        if (loaded) return;
+        loaded = true;
+        Directory.SetCurrentDirectory(PlayerRun.NewWorkDir());
         Application.persistentDataPath = PlayerRun.NewDir();
         Program.Load();
     }
+}
+
+[Collection("engine")]
+public class InGameTests
+{
+    public InGameTests() => RunningGame.Load();
 
     static GameObject Child(Component c, string name) => c.GetComponentsInChildren<Transform>().First(t => t.name == name).gameObject;
 
@@ -63,5 +72,59 @@ public class InGameTests
 
         GameControl.SetGraphicAlternative(GraphicAlternative.AltA);
         Assert.All(templates.GetComponentsInChildren<FoodItem>(true), fi => Assert.True(fi.GetComponent<DropShadow>().enabled));
+    }
+}
+
+[Collection("engine")]
+public class PlaybackTests
+{
+    public PlaybackTests() => RunningGame.Load();
+
+    const string log = "logver:2\n"
+        + "ScreenBase+LogEvent{\"time\":1000,\"frameIdx\":1,\"eventName\":\"start\",\"src\":\"MenuMiniGame\",\"data\":\"\"}\n"
+        + "Heart+LogEvent{\"time\":1100,\"frameIdx\":5,\"eventName\":\"setState\",\"state\":1}\n"
+        + "SpeechBubble+LogEvent{\"time\":1100,\"frameIdx\":5,\"eventName\":\"setText\",\"text\":\"One\",\"duration\":-1}\n"
+        + "SpeechBubble+LogEvent{\"time\":1200,\"frameIdx\":9,\"eventName\":\"setText\",\"text\":\"Two\",\"duration\":-1}\n"
+        + "ScreenBase+LogEvent{\"time\":1300,\"frameIdx\":12,\"eventName\":\"close\",\"src\":\"MenuMiniGame\",\"data\":\"\"}\n"
+        + "SpeechBubble+LogEvent{\"time\":1400,\"frameIdx\":14,\"eventName\":\"setText\",\"text\":\"After close\",\"duration\":-1}\n";
+
+    static string Bubble => SpeechBubble.instance.gameObject.activeSelf ? SpeechBubble.instance.GetComponentInChildren<TextMeshProUGUI>().text : null;
+
+    [Fact]
+    public void PlaybackDispatchesTheEventsOfATimeWindowOneFrameAtATime()
+    {
+        var file = Path.Combine(PlayerRun.NewDir(), "1000.log");
+        File.WriteAllText(file, log);
+        var playback = ScreenPrefabManager.CreateInstance<LogPlayback>();
+        EngineHost.Run(.1f);
+        playback.OnFileSelected(null, file);
+        Assert.IsType<MenuMiniGame>(ScreenStack.top);
+        Assert.True(GameState.readOnly);
+
+        playback.SetTime(150);
+        playback.Dispatch();
+        Assert.Null(Bubble);
+        playback.Dispatch();
+        Assert.Equal("One", Bubble);
+        Assert.True(Heart.instance.transform.Find("Happy").gameObject.activeSelf);
+
+        // The close event ends the log: later events are never read, and the time stops at 200.
+        playback.SetTime(10000);
+        Assert.Equal(200, playback.curTimeMillis);
+        playback.Dispatch();
+        Assert.Equal("Two", Bubble);
+        playback.Dispatch();
+        Assert.Equal("Two", Bubble);
+
+        playback.SetTime(120);
+        playback.Dispatch();
+        playback.Dispatch();
+        Assert.Equal("One", Bubble);
+
+        playback.ctrl.Show(false);
+        ScreenStack.top.Close();
+        playback.Close();
+        EngineHost.Step();
+        Assert.False(GameState.readOnly);
     }
 }

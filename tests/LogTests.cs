@@ -82,8 +82,7 @@ public class LogTests
             first.Finish("quit\n");
             logs = Path.Combine(first.data, "data", "log");
         }
-        var work = PlayerRun.NewDir();
-        Directory.CreateSymbolicLink(Path.Combine(work, "Assets"), Path.Combine(PlayerRun.root, "Assets"));
+        var work = PlayerRun.NewWorkDir();
         File.WriteAllText(Path.Combine(work, "logdir.txt"), logs);
         using var player = new PlayerRun(workDir: work);
         var shown = player.Do("show");

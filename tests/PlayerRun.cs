@@ -25,18 +25,36 @@ sealed class PlayerRun : IDisposable
         return dir;
     }
 
+    /// <summary>
+    /// A folder holding a copy of Assets/, since each start writes the food pictures' masks there.
+    /// </summary>
+    public static string NewWorkDir()
+    {
+        var dir = NewDir();
+        var assets = Path.Combine(root, "Assets");
+        foreach (var file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+        {
+            var copy = Path.Combine(dir, Path.GetRelativePath(root, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        return dir;
+    }
+
     readonly Process process;
+    readonly string ownWorkDir;
     int commands;
     public readonly string data;
 
     public PlayerRun(string data = null, string extraArgs = "", string workDir = null)
     {
         this.data = data ?? NewDir();
+        if (workDir == null) workDir = ownWorkDir = NewWorkDir();
         var config = AppContext.BaseDirectory.Contains("Release") ? "Release" : "Debug";
         var dll = Path.Combine(root, "player", "bin", config, "net10.0", "Player.dll");
         var psi = new ProcessStartInfo("dotnet", $"\"{dll}\" --data \"{this.data}\" --seed 1 {extraArgs}")
         {
-            WorkingDirectory = workDir ?? root,
+            WorkingDirectory = workDir,
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
         };
@@ -78,7 +96,9 @@ sealed class PlayerRun : IDisposable
     public void Dispose()
     {
         if (!process.HasExited) process.Kill();
+        process.WaitForExit();
         process.Dispose();
+        if (ownWorkDir != null) Directory.Delete(ownWorkDir, true);
     }
 }
 
