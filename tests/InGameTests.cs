@@ -51,6 +51,21 @@ public class InGameTests
     }
 
     [Fact]
+    public void NameTheFoodOffersSwedishNamesInSwedish()
+    {
+        GameControl.instance.langCode = LanguageCode.SV;
+        var game = ScreenPrefabManager.CreateInstance<NameTheFood>();
+        EngineHost.Run(.1f);
+        var options = game.GetComponentsInChildren<STFDropZone>().Select(z => z.GetComponentInChildren<TextMeshProUGUI>().text).ToList();
+        GameControl.instance.langCode = LanguageCode.EN;
+        game.Close();
+        EngineHost.Step();
+        Assert.Equal(3, options.Count);
+        Assert.Subset(new[] { "Mjölk", "Ost", "Äpple", "Banan", "Broccoli", "Pickles", "Vitt bröd", "Potatis", "Vitt ris", "Kyckling",
+            "Kokt ägg", "Fisk", "Chips", "Godis", "Läsk", "Cigaretter" }.ToHashSet(), options.ToHashSet());
+    }
+
+    [Fact]
     public void GraphicAlternativesSwitchTheArtOfEveryScreen()
     {
         var templates = ScreenPrefabManager.instance;

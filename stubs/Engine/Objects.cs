@@ -86,12 +86,11 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name, params Type[] componentTypes)
+        public GameObject(string name)
         {
             this.name = name;
             components.Add(new RectTransform { gameObject = this });
             allGameObjects.Add(this);
-            foreach (var t in componentTypes) AddComponent(t);
         }
 
         public Transform transform => (Transform)components[0];
