@@ -10,7 +10,9 @@ using UnityEngine.UI;
 /// </summary>
 static class Scene
 {
-    static readonly Sprite blank = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.one * .5f);
+    static Sprite NewSprite() => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.one * .5f);
+
+    static readonly Sprite blank = NewSprite();
 
     static AudioClip Clip(string name) => AudioClip.Create(name, 1, 1, 44100, false);
 
@@ -214,7 +216,7 @@ static class Scene
         Button("ButtonUp", journal.transform, "Up", 850, 350);
         Button("ButtonDown", journal.transform, "Down", 850, -350);
         journal.imgChapterActive = Inactive(Obj("ChapterActive", journal.transform)).AddComponent<Image>();
-        journal.imgChapterActive.sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.one * .5f);
+        journal.imgChapterActive.sprite = NewSprite();
         journal.imgChapterInactive = Inactive(Obj("ChapterInactive", journal.transform)).AddComponent<Image>();
         journal.imgChapterInactive.sprite = blank;
         journal.sfxOpen = Clip("JournalOpen");
@@ -252,7 +254,7 @@ static class Scene
         foreach (var name in new[] { "ButtonSfx", "ButtonMusic" })
         {
             var tb = Button<ToggleButton>(name, settings, name == "ButtonSfx" ? "Sound" : "Music");
-            tb.spriteTrue = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.one * .5f);
+            tb.spriteTrue = NewSprite();
             tb.spriteFalse = blank;
         }
         Button("ButtonHome", settings, "Home");

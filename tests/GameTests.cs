@@ -27,10 +27,21 @@ public class GameTests
     }
 
     /// <summary>The item that can be picked up, else the first shown.</summary>
-    static string Item(string shown)
+    internal static string Item(string shown)
     {
         var movable = Regex.Match(shown, "^item: (\\S+)$", RegexOptions.Multiline);
         return (movable.Success ? movable : Regex.Match(shown, "^item: (\\S+)", RegexOptions.Multiline)).Groups[1].Value;
+    }
+
+    /// <summary>
+    /// Drags each food that comes onto the zone that target names for it, until the result panel
+    /// shows or max foods are done; returns the last show.
+    /// </summary>
+    internal static string DropAll(PlayerRun player, string shown, System.Func<string, string> target, int max)
+    {
+        for (int i = 0; i < max && !shown.Contains("ButtonReplay"); i++, shown = player.Do("show"))
+            player.Do("drag " + Item(shown) + " " + target(Item(shown)));
+        return shown;
     }
 
     static string Result(string shown) => Regex.Match(shown, "stars: (Stars\\d)\ntext: .* \\| (Accuracy: \\d+%)").Value;
@@ -74,8 +85,7 @@ public class GameTests
         var shown = player.Do("show");
         foreach (var group in new[] { "Calcium", "VitaminsFibres", "Carbs", "Protein", "LowNutritionFoods", "Trash" })
             Assert.Contains("zone: " + group + " ", shown);
-        for (int i = 0; i < 7 && !shown.Contains("ButtonReplay"); i++, shown = player.Do("show"))
-            player.Do("drag " + Item(shown) + " " + Foods.Group(Item(shown)));
+        shown = DropAll(player, shown, Foods.Group, 7);
         Assert.Equal("stars: Stars5\ntext: Perfect! | Accuracy: 100%", Result(shown));
     }
 
@@ -167,14 +177,12 @@ public class GameTests
         using var player = new PlayerRun();
         player.Do("click Start");
         player.Do("click \"Name the Food\"");
-        var shown = player.Do("show");
-        for (int i = 0; i < 20 && !shown.Contains("ButtonReplay"); i++, shown = player.Do("show"))
-            player.Do("drag " + Item(shown) + " " + Item(shown));
+        DropAll(player, player.Do("show"), item => item, 20);
         player.Do("click Replay");
         Assert.Contains("screen: NameTheFood\nbubble: Drag the food to its name.", player.Do("show"));
         player.Do("click Settings");
         player.Do("click ButtonHome");
-        shown = player.Do("show");
+        var shown = player.Do("show");
         Assert.Contains("button: FoodSorter \"Food Sorter\"\n", shown);
         Assert.Contains("button: SugarRush \"Sugar Rush\" (disabled)", shown);
         var stats = player.Stats("NameTheFood");

@@ -11,12 +11,7 @@ public class LogTests
         player.Do("click Start");
         GameTests.TestMenu(player, "ShortGames", "OverrideGameLock");
         player.Do("click \"Food Sorter\"");
-        var shown = player.Do("show");
-        for (int i = 0; i < 7 && !shown.Contains("ButtonReplay"); i++, shown = player.Do("show"))
-        {
-            var item = Regex.Match(shown, "^item: (\\S+)$", RegexOptions.Multiline).Groups[1].Value;
-            player.Do("drag " + item + " " + Foods.Group(item));
-        }
+        GameTests.DropAll(player, player.Do("show"), Foods.Group, 7);
         player.Do("click ButtonHome");
     }
 

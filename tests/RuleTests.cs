@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -64,12 +63,7 @@ public class RuleTests
         player.Do("click \"Name the Food\"");
         for (int session = 0; session < 3; session++)
         {
-            var shown = player.Do("show");
-            for (int i = 0; i < 6 && !shown.Contains("ButtonReplay"); i++, shown = player.Do("show"))
-            {
-                var item = Regex.Match(shown, "^item: (\\S+)$", RegexOptions.Multiline).Groups[1].Value;
-                player.Do("drag " + item + " " + item);
-            }
+            GameTests.DropAll(player, player.Do("show"), item => item, 6);
             if (session < 2) player.Do("click Replay");
         }
         // Three sessions of five show fifteen different foods of sixteen.
