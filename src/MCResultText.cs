@@ -5,7 +5,7 @@ using UnityEngine;
 /// Lists the food groups of a plate or a day that are judged, with their values and verdicts.
 /// </summary>
 public class MCResultText : MonoBehaviour {
-    public enum ValueFmt { Percent, Count }
+    public enum ValueFmt { Percent }
 
     TextMeshProUGUI text => GetComponentInChildren<TextMeshProUGUI>(true);
 
@@ -14,7 +14,7 @@ public class MCResultText : MonoBehaviour {
         foreach (MCResultItem ri in set.resultItems) {
             if (!ri.hasVerdict) continue;
 
-            txt += ri.prettyParamName + ": " + (fmt == ValueFmt.Percent ? ri.percent + "%" : ri.cnt.ToString());
+            txt += ri.prettyParamName + ": " + ri.percent + "%";
             if (showVerdicts) {
                 string color = ri.verdictOk ? Colors.greenTextHtml : Colors.redTextHtml;
                 txt += " <color=" + color + ">" + ri.prettyVerdict + "</color>";

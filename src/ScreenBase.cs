@@ -26,8 +26,6 @@ public class ScreenBase : MonoBehaviour, PlaybackEventHandler {
     protected Task curTask;
 
     public void AddLogEvent(string eventName, string data = "") {
-        if (!logManager) return;
-
         var evt = new LogEvent(eventName);
         evt.src = name;
         evt.data = data;
@@ -103,7 +101,7 @@ public class ScreenBase : MonoBehaviour, PlaybackEventHandler {
         curTask.endTime = Utils.currentTimeMillis;
         curTask.successful = success;
         curTask.resultData = resultData;
-        if (logManager) logManager.Log(curTask);
+        logManager.Log(curTask);
         curTask = null;
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the engine's web requests (Unity's UnityEngine.Networking namespace): a multipart
-// POST done for real through System.Net.Http.
+// POST done for real through System.Net.Http; and the scene manager (UnityEngine.SceneManagement),
+// whose namespace is imported.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -46,13 +47,11 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>Decides whether an https certificate is accepted.</summary>
-    public class CertificateHandler : IDisposable
+    public class CertificateHandler
     {
         protected virtual bool ValidateCertificate(byte[] certificateData) => false;
 
         internal bool Validate(byte[] certificateData) => ValidateCertificate(certificateData);
-
-        public void Dispose() { }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -64,7 +63,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         string url;
         List<IMultipartFormSection> sections;

@@ -48,7 +48,7 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys at the end of the frame.</summary>
-        public static void Destroy(Object o, float t = 0) => EngineHost.QueueDestroy(o);
+        public static void Destroy(Object o) => EngineHost.QueueDestroy(o);
 
         public static void DestroyImmediate(Object o) => EngineHost.DestroyNow(o);
 
@@ -83,8 +83,6 @@ namespace UnityEngine
         bool _activeSelf = true;
         /// <summary>Set on the root of a registered prefab: an asset, not a scene object.</summary>
         internal bool assetRoot;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -125,8 +123,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault(c => (c as Object));
-
-        public Component GetComponent(Type t) => components.FirstOrDefault(c => c && t.IsInstanceOfType(c));
 
         public T[] GetComponents<T>() => components.OfType<T>().Where(c => (c as Object)).ToArray();
 
@@ -172,8 +168,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type t) => gameObject.GetComponent(t);
 
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 

@@ -117,14 +117,11 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
 
-        /// <summary>The last one-shot effect played, for anyone who wants to know.</summary>
-        public AudioClip lastOneShot { get; private set; }
-
         public void Play() => isPlaying = clip;
 
         public void Stop() => isPlaying = false;
 
-        public void PlayOneShot(AudioClip c) => lastOneShot = c;
+        public void PlayOneShot(AudioClip c) { }
     }
 
     public class Camera : Behaviour { }
@@ -140,7 +137,6 @@ namespace UnityEngine
     {
         public float alpha = 1;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
     }
 
     public interface ICanvasRaycastFilter
@@ -183,8 +179,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
 

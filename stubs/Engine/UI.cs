@@ -67,30 +67,16 @@ namespace UnityEngine.UI
         public Color color = Color.white;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
     }
 
-    public class RawImage : MaskableGraphic { }
+    public class RawImage : Graphic { }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-
-        /// <summary>A CanvasGroup above that is not interactable makes this not interactable.</summary>
-        protected bool IsInteractable()
-        {
-            if (!interactable) return false;
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var cg = t.GetComponent<CanvasGroup>();
-                if (cg && cg.enabled && !cg.interactable) return false;
-            }
-            return true;
-        }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -101,7 +87,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsInteractable()) onClick.Invoke();
+            if (interactable) onClick.Invoke();
         }
     }
 
@@ -126,7 +112,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (IsInteractable()) isOn = !isOn;
+            if (interactable) isOn = !isOn;
         }
     }
 
@@ -191,7 +177,7 @@ namespace TMPro
 {
     using UnityEngine.UI;
 
-    public class TMP_Text : MaskableGraphic
+    public class TMP_Text : Graphic
     {
         [SerializeField] string m_text = "";
 

@@ -3,7 +3,6 @@
 // JSON {"success": ..., "msg": ...}. Started as: UploadServer URL DIR (URL a loopback address).
 using System;
 using System.IO;
-using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -18,13 +17,8 @@ app.Urls.Add(args[0]);
 
 app.MapPost("/upload.php", async (HttpRequest request) =>
 {
-    if (!request.HasFormContentType) return Results.Json(new { success = false, msg = "Not a form upload" });
     var form = await request.ReadFormAsync();
-    var missing = new[] { "playerId", "buildVersion", "gamestate" }.Where(f => string.IsNullOrEmpty(form[f]))
-        .Concat(form.Files["dataFile"] == null ? new[] { "dataFile" } : new string[0]).ToList();
-    if (missing.Count > 0) return Results.Json(new { success = false, msg = "Missing " + string.Join(", ", missing) });
-
-    var playerId = Path.GetFileName(form["playerId"].ToString());
+    var playerId = form["playerId"].ToString();
     var folder = Path.Combine(dir, playerId);
     Directory.CreateDirectory(folder);
     var name = DateTime.UtcNow.ToString("yyyyMMddHHmmssfff") + ".zip";
