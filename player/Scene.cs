@@ -209,7 +209,7 @@ static class Scene
         Text("HeaderCaption", journal.transform);
         var scroll = Add<ScrollRect>("Scroll", journal.transform, 1200, 800, 200, 0);
         scroll.viewport = (RectTransform)Obj("Viewport", scroll.transform, 1200, 800).transform;
-        scroll.content = (RectTransform)Obj("Content", scroll.viewport, 1200, 1600).transform;
+        scroll.content = (RectTransform)Obj("Content", scroll.viewport, 1200, 1000).transform;
         Text("Text", scroll.content);
         Obj("FadeTop", journal.transform, 1200, 50, 200, 400);
         Obj("FadeBottom", journal.transform, 1200, 50, 200, -400);

@@ -280,11 +280,12 @@ public class Activate : MiniGame {
 
             // After the second activity of a day is placed, selection moves on only if the next
             // day is still empty. The dropped activity is still on its way into the slot, so it is
-            // not among the day's activities yet.
+            // not among the day's activities yet and is fixed here.
             if (curDay.activities.Length + 1 == 2) {
                 var day = GetNextDay(curDay);
                 if (day && (day.activities.Length == 0)) {
                     SetCurDay(day);
+                    activity.enabled = false;
                 }
             }
 

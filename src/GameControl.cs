@@ -49,10 +49,12 @@ public class GameControl : MonoBehaviour {
     }
 
     public static void GoHome() {
-        // Pops screens until a mini-game menu or the start screen is on top; if neither is on the
-        // stack, this never ends.
-        while (!((ScreenStack.top is MenuMiniGame) || (ScreenStack.top is StartScreen))) {
-            ScreenStack.top.Close();
+        // Pops screens until a mini-game menu or the start screen is on top, or until a screen
+        // stays on top when closed (the log player of external logs quits instead).
+        ScreenBase closed = null;
+        while (!((ScreenStack.top is MenuMiniGame) || (ScreenStack.top is StartScreen)) && ScreenStack.top != closed) {
+            closed = ScreenStack.top;
+            closed.Close();
         }
     }
 

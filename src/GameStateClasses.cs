@@ -292,6 +292,7 @@ public class GameState {
             ScreenStack.Clear();
             ScreenStack.top.gameObject.SetActive(false);
             var playerId = instance.playerId;
+            JournalStats.instance = new JournalStats();
             _instance = new GameState();
             instance.playerId = playerId;
             Save();

@@ -70,9 +70,18 @@ public class LogPlayback : ScreenBase
             return;
         }
 
+        ctrl.Show(false);
         base.Close();
-        LogManager.disabled = false;
         running = false;
+    }
+
+    /// <summary>
+    /// Logging starts again once the closed log player is gone, after a replayed screen closed just
+    /// before it.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (!running) LogManager.disabled = false;
     }
 
     private static string externalLogDir;

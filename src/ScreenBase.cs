@@ -57,8 +57,12 @@ public class ScreenBase : MonoBehaviour, PlaybackEventHandler {
         SpeechBubble.SetText(text, duration);
     }
 
+    /// <summary>
+    /// The screen's speech bubble text goes with it.
+    /// </summary>
     public virtual void Close() {
         AddLogEvent("close");
+        SpeechBubble.Hide();
         ScreenStack.Pop();
         Destroy(gameObject);
     }

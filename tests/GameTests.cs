@@ -150,7 +150,10 @@ public class GameTests
         player.Do("drag " + strong[0].Groups[1] + " Day1Slot1");
         player.Do("drag " + strong[1].Groups[1] + " Day1Slot2");
         player.Do("wait 1");
-        // After the day's second activity the next day is chosen.
+        // After the day's second activity the next day is chosen, and both of the day's are fixed.
+        shown = player.Do("show");
+        Assert.Contains("item: " + strong[0].Groups[1] + " (fixed)", shown);
+        Assert.Contains("item: " + strong[1].Groups[1] + " (fixed)", shown);
         player.Do("drag " + weak[0].Groups[1] + " Day2Slot1");
         player.Do("wait 1");
         Assert.Contains("zone: Day2Slot1 \"Morning\"\nitem: " + weak[0].Groups[1] + "\n", player.Do("show"));
@@ -172,17 +175,16 @@ public class GameTests
     }
 
     [Fact]
-    public void ProgressUnlocksTheNextGameAndTheResultPanelReplaysOrGoesHome()
+    public void ProgressUnlocksTheNextGameAndTheResultPanelGoesHome()
     {
         using var player = new PlayerRun();
         player.Do("click Start");
         player.Do("click \"Name the Food\"");
         DropAll(player, player.Do("show"), item => item, 20);
-        player.Do("click Replay");
-        Assert.Contains("screen: NameTheFood\nbubble: Drag the food to its name.", player.Do("show"));
-        player.Do("click Settings");
         player.Do("click ButtonHome");
         var shown = player.Do("show");
+        // The finished game's speech bubble went with it.
+        Assert.Contains("screen: MenuMiniGame\nmusic: ", shown);
         Assert.Contains("button: FoodSorter \"Food Sorter\"\n", shown);
         Assert.Contains("button: SugarRush \"Sugar Rush\" (disabled)", shown);
         var stats = player.Stats("NameTheFood");

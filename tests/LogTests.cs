@@ -63,12 +63,20 @@ public class LogTests
 
         player.Do("key escape");
         Assert.DoesNotContain("Play x1", player.Do("show"));
+        // Going home during a replay leaves no playback controls and no log of the replayed screen.
+        player.Do("click " + file);
+        Assert.DoesNotContain("Exception", player.Do("click ButtonHome"));
+        shown = player.Do("show");
+        Assert.Contains("screen: MenuMiniGame", shown);
+        Assert.DoesNotContain("TimeSlider", shown);
         Assert.Equal(state, player.State);
         Assert.Single(Logs(player, "FoodSorter"));
+        player.Do("click \"Food Sorter\"");
+        Assert.Equal(2, Logs(player, "FoodSorter").Length);
     }
 
     [Fact]
-    public void ExternalLogsOpenInTheLogPlayerAndClosingItQuits()
+    public void ExternalLogsOpenInTheLogPlayerAndGoingHomeQuits()
     {
         string logs;
         using (var first = new PlayerRun())
@@ -83,6 +91,6 @@ public class LogTests
         var shown = player.Do("show");
         Assert.Contains("screen: LogPlayback", shown);
         Assert.Matches("text: FoodSorter\nbutton: File\\(Clone\\)", shown);
-        Assert.DoesNotContain("> show", player.Finish("key escape\nshow\n"));
+        Assert.DoesNotContain("> show", player.Finish("click Settings\nclick ButtonHome\nshow\n"));
     }
 }

@@ -15,6 +15,16 @@ public class PanelTests
         Assert.Contains("button: About the journal \"About the journal\"\nbutton: Food groups \"Food groups\"\nbutton: Sugar \"Sugar\"\n"
             + "button: Salt \"Salt\"\nbutton: Fat \"Fat\"\nbutton: Meals \"Meals\"\nbutton: Exercise \"Exercise\"\n", shown);
         Assert.Contains("text: Sugar gives quick energy", shown);
+        // The chapter opens at the bottom of its text; Up scrolls to the top and Down back.
+        Assert.DoesNotContain("ButtonDown", shown);
+        player.Do("click ButtonUp");
+        shown = player.Do("show");
+        Assert.Contains("button: ButtonDown", shown);
+        Assert.DoesNotContain("ButtonUp", shown);
+        player.Do("click ButtonDown");
+        shown = player.Do("show");
+        Assert.Contains("button: ButtonUp", shown);
+        Assert.DoesNotContain("ButtonDown", shown);
         Assert.Contains("button: ButtonJournalClose", shown);
         Assert.DoesNotContain("button: ButtonJournal \"", shown);
         player.Do("click Fat");
@@ -45,7 +55,7 @@ public class PanelTests
         Assert.Contains("music: MusicMenu", player.Do("show"));
 
         player.Do("click ButtonInfo");
-        Assert.Matches("text: <align=center><size=150%>Player: L\\w{4} \\| .*<b>Design</b> \\| Ada Lind \\| Bo Berg \\| Cy Dahl", player.Do("show"));
+        Assert.Matches("text: <align=center><size=150%>Player: L\\w{4} \\| .*<b>Design</b> \\| Ada Lind \\| Bo Berg \\| Cy Dahl.*App version: 1\\.0, AltA</align>", player.Do("show"));
         player.Do("click OK");
         Assert.DoesNotContain("Player: L", player.Do("show"));
 
@@ -88,10 +98,15 @@ public class PanelTests
         Assert.Contains("screen: MenuMiniGame", shown);
         Assert.DoesNotContain("Reset gamestate", shown);
 
+        player.Do("click Journal");
+        player.Do("click Fat");
+        player.Do("click ButtonJournalClose");
+        Assert.Contains("FatBuster", player.State);
         player.Do("click ButtonTestManager");
         player.Do("click ResetGameState");
         player.Do("click OK");
         Assert.DoesNotContain("\"viewCnt\": 1", player.State);
+        Assert.DoesNotContain("FatBuster", player.State);
         Assert.Contains("\"playerId\": \"" + id + "\"", player.State);
     }
 }

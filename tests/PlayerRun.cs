@@ -78,9 +78,9 @@ sealed class PlayerRun : IDisposable
     {
         process.StandardInput.Write(commands);
         process.StandardInput.Close();
-        var output = process.StandardOutput.ReadToEnd();
-        process.WaitForExit(60000);
-        return output;
+        var output = process.StandardOutput.ReadToEndAsync();
+        if (!output.Wait(60000)) throw new TimeoutException("the player did not end");
+        return output.Result;
     }
 
     public string State => File.ReadAllText(Path.Combine(data, "data", "gamestate.json"));

@@ -64,7 +64,11 @@ public class RuleTests
         for (int session = 0; session < 3; session++)
         {
             GameTests.DropAll(player, player.Do("show"), item => item, 6);
-            if (session < 2) player.Do("click Replay");
+            if (session < 2)
+            {
+                player.Do("click Replay");
+                Assert.Contains("screen: NameTheFood\nbubble: Drag the food to its name.", player.Do("show"));
+            }
         }
         // Three sessions of five show fifteen different foods of sixteen.
         var counts = player.Stats("NameTheFood").GetProperty("itemsExposeCnt").EnumerateArray().Select(c => c.GetInt32()).ToList();

@@ -144,10 +144,24 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Vertical only: the content moves by its velocity, slowing down, and stops at either end.</summary>
     public class ScrollRect : UIBehaviour
     {
+        const float decelerationRate = .135f;
+
         public RectTransform content, viewport;
         public Vector2 velocity, normalizedPosition;
+
+        void LateUpdate()
+        {
+            float range = content.rect.height - viewport.rect.height;
+            if (velocity == Vector2.zero || range <= 0) return;
+            // A positive velocity moves the content up, towards its bottom end (y 0).
+            float y = normalizedPosition.y - velocity.y * Time.deltaTime / range;
+            velocity *= Mathf.Pow(decelerationRate, Time.deltaTime);
+            if (y <= 0 || y >= 1 || Mathf.Abs(velocity.y) < 1) velocity = Vector2.zero;
+            normalizedPosition = new Vector2(normalizedPosition.x, Mathf.Clamp01(y));
+        }
     }
 
     public class LayoutGroup : UIBehaviour { }
