@@ -18,12 +18,14 @@ static class Program
     static int Main(string[] args)
     {
         Application.persistentDataPath = "data";
+        var graphics = GraphicAlternative.AltA;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             switch (args[i])
             {
                 case "--data": Application.persistentDataPath = args[i + 1]; break;
                 case "--seed": UnityEngine.Random.InitState(int.Parse(args[i + 1])); break;
+                case "--graphics": graphics = Enum.Parse<GraphicAlternative>(args[i + 1]); break;
                 case "--upload-server":
                     DataUploader.useLocalServer = true;
                     DataUploader.localServerUrl = args[i + 1].TrimEnd('/');
@@ -31,7 +33,7 @@ static class Program
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
-        Load();
+        Load(graphics);
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
@@ -45,15 +47,19 @@ static class Program
         return 0;
     }
 
-    /// <summary>Builds the scene, runs the editor's rebuild and starts playing.</summary>
-    internal static void Load()
+    /// <summary>Builds the scene, runs the editor's rebuild, applies the graphic alternative and starts playing.</summary>
+    internal static void Load(GraphicAlternative graphics = GraphicAlternative.AltA)
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Resources.LoadAll<FoodItemData>("FoodDatas");
         Scene.Build();
         // The editor's rebuild changes no player's progress: the game state is read-only meanwhile.
         LogPlayback.running = true;
+        // The saved scene's GameControl holds the alternative chosen in the editor.
+        GameControl.instance.graphicAlternative = graphics;
         GameControl.instance.Rebuild();
+        GameControl.SetGraphicAlternative(graphics);
+        TopCanvas.SetGraphicAlternative(graphics);
         LogPlayback.running = false;
 
         EngineHost.Play();

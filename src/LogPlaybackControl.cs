@@ -77,7 +77,7 @@ public class LogPlaybackControl : MonoBehaviour
                 {
                     slider.value = 0;
                 }
-                startTime = Time.time - logPlayback.curTimeMillis / 1000f;
+                startTime = Time.time - logPlayback.curTimeMillis / 1000f / speedFactor;
                 playing = true;
             });
         }

@@ -15,7 +15,7 @@ static class RunningGame
         loaded = true;
         Directory.SetCurrentDirectory(PlayerRun.NewWorkDir());
         Application.persistentDataPath = PlayerRun.NewDir();
-        Program.Load();
+        Program.Load(GraphicAlternative.AltB);
     }
 }
 
@@ -66,27 +66,40 @@ public class InGameTests
     }
 
     [Fact]
-    public void GraphicAlternativesSwitchTheArtOfEveryScreen()
+    public void TheStartAppliesTheGraphicAlternativeAndItSwitchesTheArtOfEveryScreen()
     {
+        // The game here was started with AltB.
         var templates = ScreenPrefabManager.instance;
-        var background = templates.GetComponentsInChildren<AlterableScreenImage>(true).First();
-        var before = background.sprite;
-        GameControl.SetGraphicAlternative(GraphicAlternative.AltB);
-        Assert.NotSame(before, background.sprite);
-        Assert.All(templates.GetComponentsInChildren<FoodItem>(true), fi =>
+        var backgrounds = templates.GetComponentsInChildren<AlterableScreenImage>(true);
+        Assert.NotEmpty(backgrounds);
+        Assert.All(backgrounds, b => Assert.True(b.sprite));
+        Assert.EndsWith("App version: 1.0, AltB</align>", GameControl.language.GetInfoScreenText());
+        var foods = templates.GetComponentsInChildren<FoodItem>(true);
+        Assert.NotEmpty(foods);
+        Assert.All(foods, fi =>
         {
             Assert.Same(fi.spriteInfos[1].sprite, fi.image.sprite);
             Assert.False(fi.GetComponent<DropShadow>().enabled);
         });
-        Assert.All(templates.GetComponentsInChildren<Activity>(true), a => Assert.Same(a.sprites[1], a.image.sprite));
+        var activities = templates.GetComponentsInChildren<Activity>(true);
+        Assert.NotEmpty(activities);
+        Assert.All(activities, a => Assert.Same(a.sprites[1], a.image.sprite));
 
         var game = ScreenPrefabManager.CreateInstance<FoodSorter>();
-        Assert.All(game.GetComponentsInChildren<FoodItem>(true), fi => Assert.Equal(GraphicAlternative.AltB, fi.graphicAlternative));
+        var gameFoods = game.GetComponentsInChildren<FoodItem>(true);
+        Assert.NotEmpty(gameFoods);
+        Assert.All(gameFoods, fi => Assert.Equal(GraphicAlternative.AltB, fi.graphicAlternative));
         game.Close();
         EngineHost.Step();
 
+        var before = backgrounds[0].sprite;
         GameControl.SetGraphicAlternative(GraphicAlternative.AltA);
-        Assert.All(templates.GetComponentsInChildren<FoodItem>(true), fi => Assert.True(fi.GetComponent<DropShadow>().enabled));
+        Assert.NotSame(before, backgrounds[0].sprite);
+        Assert.All(foods, fi =>
+        {
+            Assert.Same(fi.spriteInfos[0].sprite, fi.image.sprite);
+            Assert.True(fi.GetComponent<DropShadow>().enabled);
+        });
     }
 }
 
@@ -135,6 +148,13 @@ public class PlaybackTests
         playback.Dispatch();
         playback.Dispatch();
         Assert.Equal("One", Bubble);
+
+        // Played at x2 from 100 ms, the time goes on from there.
+        EngineHost.Step();
+        playback.ctrl.slider.value = 100;
+        EngineHost.Click(playback.ctrl.playButtons[1].gameObject);
+        EngineHost.Step();
+        Assert.InRange(playback.curTimeMillis, 101, 150);
 
         playback.ctrl.Show(false);
         ScreenStack.top.Close();
