@@ -150,8 +150,8 @@ public class DataUploader : MonoBehaviour
             if (certificateResque == null)
             {
                 keepDialogOpen = false;
-                certificateResque = new CertificateResque();
-                // If failed, try bypasing certification next time.
+                certificateResque = new CertificateResque { host = new Uri(url).Host };
+                // If failed, check the certificate with CertificateResque next time.
                 UploadNext();
             }
         }

@@ -166,11 +166,11 @@ public class HappySlider : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	}
 
 	/// <summary>
-	/// Replays any event of this slider type, whatever its source name or event name.
+	/// Replays any event of this slider, whatever its event name.
 	/// </summary>
 	public bool HandlePlaybackEvent(LogEventBase logEvent)
 	{
-		if (logEvent is not LogEvent evt)
+		if (logEvent is not LogEvent evt || evt.src != name)
 			return false;
 
 		value = evt.value;

@@ -84,8 +84,8 @@ public class Journal : ScreenBase {
         AddLogEvent("setItem", item.name);
         
         scroll.velocity = Vector2.zero;
-        // Normalized y of 0 is the bottom of the scroll area.
-        scroll.normalizedPosition = Vector2.zero;
+        // Normalized y of 1 is the top of the scroll area.
+        scroll.normalizedPosition = Vector2.up;
         btnUp.gameObject.SetActive(false);
         btnDn.gameObject.SetActive(false);
         text.text = item.textStr;

@@ -184,13 +184,15 @@ public class Language {
 }
 
 public class CertificateResque : UnityEngine.Networking.CertificateHandler {
+    public string host;
+
     protected override bool ValidateCertificate(byte[] certificateData) {
         try {
             var cert = new X509Certificate2(certificateData);
             using (var chain = new X509Chain()) {
                 // The certificate is accepted only if a chain can be built for it with the
-                // platform's default policy.
-                return chain.Build(cert);
+                // platform's default policy and it is issued for the server's host.
+                return chain.Build(cert) && cert.MatchesHostname(host);
             }
         }
         catch (Exception) {

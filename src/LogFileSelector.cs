@@ -21,7 +21,7 @@ public class LogFileSelector : MonoBehaviour
             Button newBtn = Instantiate(template.gameObject).GetComponent<Button>();
             newBtn.transform.SetParent(template.transform.parent);
             long ticks = 0;
-            long.TryParse(fixedFile.Replace(logDir, "").Replace(".log", ""), out ticks);
+            long.TryParse(fixedFile.Replace(Utils.FixPathSlashes(logDir), "").Replace(".log", ""), out ticks);
             DateTime time = new DateTime(1970, 1, 1);
             time = time.AddMilliseconds(ticks);
             newBtn.GetComponentInChildren<TextMeshProUGUI>().text = time.ToString("yyyy'-'MM'-'dd' 'HH':'mm':'ss");

@@ -100,7 +100,7 @@ public class LogManager : MonoBehaviour
     {
         if (fileWriter != null && Utils.currentTimeMillis - lastFlush > 1000)
         {
-            fileWriter.FlushAsync();
+            fileWriter.Flush();
             lastFlush = Utils.currentTimeMillis;
         }
     }

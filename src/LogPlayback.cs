@@ -45,7 +45,7 @@ public class LogPlayback : ScreenBase
     public static void CheckPlayExternalLog()
     {
         externalLogDir = null;
-        externalLogDir = File.Exists(externalLogDirFileName) ? File.ReadAllText(externalLogDirFileName) : null;
+        externalLogDir = File.Exists(externalLogDirFileName) ? File.ReadAllText(externalLogDirFileName).Trim() : null;
         if (playingExternalLog)
         {
             ScreenPrefabManager.CreateInstance(typeof(LogPlayback).Name);

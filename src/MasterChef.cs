@@ -273,7 +273,7 @@ public class MasterChef: FoodDragDropGame {
 
     private void UpdateInfo() {
         UpdateInfo(GetResultSet(mealsContainer), "ALL MEALS", infoTotal);
-        UpdateInfo(GetResultSet(curPlate), "CURRENT MEAL", infoCur);
+        if (curPlate) UpdateInfo(GetResultSet(curPlate), "CURRENT MEAL", infoCur);
     }
 
     public override FoodItem GetFoodItem(string name) {

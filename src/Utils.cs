@@ -42,8 +42,8 @@ public static class Utils
     public static T TryLoadAsset<T> (string path, T def) where T : UnityEngine.Object
     {
         // def is returned when nothing loads at the path.
-        var asset = Resources.Load(path);
-        return (asset ? asset : def) as T;
+        var asset = Resources.Load(path) as T;
+        return asset ? asset : def;
     }
 
     public static Sprite TryLoadSprite(string path, Sprite def, out bool success)
@@ -118,16 +118,16 @@ public static class Utils
             // Integer division turns the pixel index into its row. Example: width 100, height 100,
             // index 5050 gives row 50, so 0.5.
             lastUpdatedValue = (float)(white[i] / srcTexture.width) / (float)srcTexture.height;
-            // Only the first pixel of each new percent is stored. Entry 0 is never written and
-            // stays 0.
+            // The first pixel of each new percent is stored, also in the percents it skipped. Entry
+            // 0 is never written and stays 0.
             if (lookupIdx != lastUpdatedIdx)
             {
-                lookup[lookupIdx] = lastUpdatedValue;
+                for (int p = lastUpdatedIdx + 1; p <= lookupIdx; p++) lookup[p] = lastUpdatedValue;
                 lastUpdatedIdx = lookupIdx;
             }
         }
 
-        lookup[100] = lastUpdatedValue;
+        for (int p = lastUpdatedIdx + 1; p <= 100; p++) lookup[p] = lastUpdatedValue;
 
         return lookup;
     }
@@ -196,7 +196,7 @@ public static class Utils
         var list = new List<Transform>(parent.childCount);
         for (int i = 0; i < parent.childCount; i++)
         {
-            list.Add(parent.GetChild(i).GetComponent<RectTransform>());
+            list.Add(parent.GetChild(i));
         }
         while (list.Count > 0)
         {
@@ -217,7 +217,7 @@ public static class Utils
         }
         foreach (var component in parent.GetComponentsInChildren<T>())
         {
-            list.Add(component);
+            if (!list.Contains(component)) list.Add(component);
         }
         return list;
     }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The game running in this process, started once for the tests that call into it.</summary>
@@ -100,6 +101,31 @@ public class InGameTests
             Assert.Same(fi.spriteInfos[0].sprite, fi.image.sprite);
             Assert.True(fi.GetComponent<DropShadow>().enabled);
         });
+    }
+
+    [Fact]
+    public void UtilsFallBackToTheDefaultAndListEachComponentOnce()
+    {
+        var clip = AudioClip.Create("Default", 1, 1, 44100, false);
+        Assert.Same(clip, Utils.TryLoadAsset<AudioClip>(Paths.graphics + "FoodItems/AltA/Apple", clip));
+
+        var zone = new GameObject("Zone").AddComponent<Image>();
+        new GameObject("Child").AddComponent<Image>().transform.SetParent(zone.transform);
+        Assert.Equal(2, Utils.GetComponentsIncludingChildren<Graphic>(zone).Count);
+        Object.DestroyImmediate(zone.gameObject);
+    }
+
+    [Fact]
+    public void AnEventLoggedJustAfterAFlushIsKept()
+    {
+        var logManager = new GameObject("FlushProbe").AddComponent<LogManager>();
+        logManager.AddEvent(new LogEventBase("first"));
+        // The first frame flushes what was written.
+        EngineHost.Step();
+        logManager.AddEvent(new LogEventBase("second"));
+        var file = LogManager.GetFilesInUse().Single(f => f != null && f.Contains("FlushProbe"));
+        Object.DestroyImmediate(logManager.gameObject);
+        Assert.Contains("\"eventName\":\"second\"", File.ReadAllText(file));
     }
 }
 

@@ -86,7 +86,8 @@ public class LogTests
             logs = Path.Combine(first.data, "data", "log");
         }
         var work = PlayerRun.NewWorkDir();
-        File.WriteAllText(Path.Combine(work, "logdir.txt"), logs);
+        // Written as a text editor saves it, with a newline at the end.
+        File.WriteAllText(Path.Combine(work, "logdir.txt"), logs + "\n");
         using var player = new PlayerRun(workDir: work);
         var shown = player.Do("show");
         Assert.Contains("screen: LogPlayback", shown);

@@ -15,16 +15,16 @@ public class PanelTests
         Assert.Contains("button: About the journal \"About the journal\"\nbutton: Food groups \"Food groups\"\nbutton: Sugar \"Sugar\"\n"
             + "button: Salt \"Salt\"\nbutton: Fat \"Fat\"\nbutton: Meals \"Meals\"\nbutton: Exercise \"Exercise\"\n", shown);
         Assert.Contains("text: Sugar gives quick energy", shown);
-        // The chapter opens at the bottom of its text; Up scrolls to the top and Down back.
-        Assert.DoesNotContain("ButtonDown", shown);
-        player.Do("click ButtonUp");
-        shown = player.Do("show");
-        Assert.Contains("button: ButtonDown", shown);
+        // The chapter opens at the top of its text; Down scrolls to the bottom and Up back.
         Assert.DoesNotContain("ButtonUp", shown);
         player.Do("click ButtonDown");
         shown = player.Do("show");
         Assert.Contains("button: ButtonUp", shown);
         Assert.DoesNotContain("ButtonDown", shown);
+        player.Do("click ButtonUp");
+        shown = player.Do("show");
+        Assert.Contains("button: ButtonDown", shown);
+        Assert.DoesNotContain("ButtonUp", shown);
         Assert.Contains("button: ButtonJournalClose", shown);
         Assert.DoesNotContain("button: ButtonJournal \"", shown);
         player.Do("click Fat");
