@@ -14,14 +14,14 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
 
         public LogEvent(string eventName) : base(eventName) { }
 
-        public new readonly static string evtBeginDrag = "beginDrag";
-        public new readonly static string evtDrag = "drag";
-        public new readonly static string evtEndDrag = "endDrag";
+        public readonly static string evtBeginDrag = "beginDrag";
+        public readonly static string evtDrag = "drag";
+        public readonly static string evtEndDrag = "endDrag";
 
 
-        public new readonly static string evtDropZoneEnter = "dropZoneEnter";
-        public new readonly static string evtDropZoneExit = "dropZoneExit";
-        public new readonly static string evtDropZoneDrop = "dropZoneDrop";
+        public readonly static string evtDropZoneEnter = "dropZoneEnter";
+        public readonly static string evtDropZoneExit = "dropZoneExit";
+        public readonly static string evtDropZoneDrop = "dropZoneDrop";
 
 
         public readonly static string evtClone = "clone";
@@ -137,7 +137,7 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
     //===============================================================================
     Draggable CreateClone()
     {
-        AddLogEvent("clone");
+        AddLogEvent(LogEvent.evtClone);
 
         // The copy is left in this object's place and this object goes on being dragged. Names are
         // swapped so that the one staying behind keeps the original name.
