@@ -34,9 +34,9 @@ public class ActivityDay : MonoBehaviour, IPointerClickHandler
         caption.text = GameControl.language.activityDayCaptions[id - 1];
         name         = "Day" + id;
 
-        int qq = 1;
+        int slotId = 1;
         foreach (var slot in GetComponentsInChildren<ActivitySlot>(true)) {
-            slot.InitComponents(qq++);
+            slot.InitComponents(slotId++);
         }
     }
 

@@ -19,7 +19,7 @@ public class STFDropZone : DropZone {
     }
   }
 
-  public void FixMe() {
+  public void FitColliderToRect() {
     RectTransform rt = GetComponent<RectTransform>();
     BoxCollider2D col = GetComponent<BoxCollider2D>();
     col.size = rt.sizeDelta;

@@ -63,7 +63,7 @@ public class SortTheFood : FoodDragDropGame {
     }
     STFDropZone[] dropZones = GetComponentsInChildren<STFDropZone>();
     foreach (STFDropZone dropZone in dropZones) {
-      dropZone.FixMe();
+      dropZone.FitColliderToRect();
     }
     // Items spawn at this scale; dragging sets them to scale 2.
     spawnPoint.transform.localScale = Vector3.one*4;
