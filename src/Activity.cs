@@ -188,7 +188,7 @@ public class Activity : Draggable {
         for (int i = 0; i < wipContainer.childCount; i++) {
             var wipPrefab = wipContainer.GetChild(i);
             if (wipPrefab.name == type.name) {
-                var instance = Instantiate(wipPrefab.gameObject).transform.GetComponent<Activity>();
+                var instance = Instantiate(wipPrefab.gameObject).GetComponent<Activity>();
                 // The name holds type and duration, e.g. "Running30", and log playback finds
                 // activities by this name.
                 instance.name  = type.name + durationMinutes;

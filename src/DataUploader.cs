@@ -212,7 +212,7 @@ public class DataUploader : MonoBehaviour
             if (ok)
             {
                 var go = new GameObject("DataUploader");
-                DataUploader upLoader = go.AddComponent<DataUploader>();
+                go.AddComponent<DataUploader>();
             }
         });
     }

@@ -121,7 +121,7 @@ public class FoodItem : Draggable, ICanvasRaycastFilter
             {
                 // The match is by exact name; the instance is renamed to drop Unity's "(Clone)"
                 // suffix.
-                FoodItem result = Instantiate(trans.gameObject).transform.GetComponent<FoodItem>();
+                FoodItem result = Instantiate(trans.gameObject).GetComponent<FoodItem>();
                 result.name = name;
                 return result;
             }

@@ -34,7 +34,7 @@ public class FoodItemData : ScriptableObject
     public bool IsInMiniGame (MiniGame minigame)
     {
         // Matching is done on the mini-game's runtime class name.
-        return inMiniGames.Contains((minigame).GetType().Name);
+        return inMiniGames.Contains(minigame.GetType().Name);
     }
 
     //-----------------

@@ -108,7 +108,7 @@ public class FoodItemProvider
     /// <summary>
     /// The share of distinct items missed at least once. For example, 2 missed out of 8 gives 0.75.
     /// </summary>
-    public float accurracy { get { return 1f - ((float)problematicItems.Count / (float)itemCnt); } }
+    public float accurracy { get { return 1f - ((float)problematicItems.Count / itemCnt); } }
 
     //===============================================================================
     // This is called when an encounter was interupted before the MiniGame was completed.

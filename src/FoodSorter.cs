@@ -12,7 +12,6 @@ public class FoodSorter : SortTheFood {
   public override void OnRebuilt() {
     base.OnRebuilt();
     InitShelves();
-    IList<FoodGroup> groups = FoodDatabase.GetAllFoodGroups();
 
     // One bucket per food group, in the order GetAllFoodGroups returns them.
     List<List<FoodItem>> buckets = new List<List<FoodItem>>();

@@ -178,7 +178,7 @@ public class MasterChef: FoodDragDropGame {
     public override void OnRebuilt() {
         base.OnRebuilt();
         foreach (FoodItem fi in foodItemContainer.GetComponentsInChildren<FoodItem>()) {
-            fi.singleInstance = false;;
+            fi.singleInstance = false;
         }
 
         // Editor rebuild: the first plate is full size, the other four at 0.25, and foods already

@@ -114,10 +114,10 @@ public static class Utils
         float lastUpdatedValue = 0f;
         for (int i = 0; i < white.Count; i++)
         {
-            int lookupIdx = (int)((float)i / (float)white.Count * 100.0f);
+            int lookupIdx = (int)((float)i / white.Count * 100.0f);
             // Integer division turns the pixel index into its row. Example: width 100, height 100,
             // index 5050 gives row 50, so 0.5.
-            lastUpdatedValue = (float)(white[i] / srcTexture.width) / (float)srcTexture.height;
+            lastUpdatedValue = (float)(white[i] / srcTexture.width) / srcTexture.height;
             // The first pixel of each new percent is stored, also in the percents it skipped. Entry
             // 0 is never written and stays 0.
             if (lookupIdx != lastUpdatedIdx)
